@@ -37,11 +37,27 @@ public class AVAchievementManager : MonoBehaviour
 
     public void LoadAchievements()
     {
-
+        TextAsset data = Resources.Load("JSON/Achievements") as TextAsset;
+        AchievementList = JsonConvert.DeserializeObject<List<AVAchievementID>>(data.text);
     }
 
 	public void AddProgressToAchievements(AVAchievementID.AchievementType type, float progress)
     {
+        foreach (AVAchievementID achievement in AchievementList)
+        {
+            if (achievement.type != type)
+                continue;
+
+            // Points add up over runs; each one is reported once, when it first reaches its target.
+            achievement.progress += progress;
+            if (achievement.progress >= achievement.target && !achievement.reported)
+            {
+                PluginInterface.GameServicesInstance.UnlockAchievement(achievement.id);
+                achievement.reported = true;
+            }
+        }
+
+        SaveAll();
     }
 
 	public void ResetOneRunAchievements()
@@ -51,11 +67,27 @@ public class AVAchievementManager : MonoBehaviour
 
 	public void SaveAll()
     {
+        PlayerPrefs.SetString("Achievements", JsonConvert.SerializeObject(AchievementList));
+        PlayerPrefs.Save();
 	}
 
 
 	public void LoadAll()
     {
+        if (!PlayerPrefs.HasKey("Achievements"))
+            return;
+
+        // Saved progress and reported flags go back onto the achievements with the same id.
+        List<AVAchievementID> saved = JsonConvert.DeserializeObject<List<AVAchievementID>>(PlayerPrefs.GetString("Achievements"));
+        foreach (AVAchievementID achievement in AchievementList)
+        {
+            AVAchievementID state = saved.Find(s => s.id == achievement.id);
+            if (state != null)
+            {
+                achievement.progress = state.progress;
+                achievement.reported = state.reported;
+            }
+        }
 	}
 
 }

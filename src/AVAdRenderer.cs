@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Magic;
 
 public class AVAdRenderer : MonoBehaviour
 {

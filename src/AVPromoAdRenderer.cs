@@ -14,6 +14,17 @@ public class AVPromoAdRenderer : MonoBehaviour
 
     public void Show()
     {
+        // Shown only when SlotIsValid passes this slot's advert.
+        AVHouseAd houseAd = AVHouseAdInterface.GetAdvert(slotName);
+        if (houseAd != null && SlotIsValid(houseAd))
+        {
+            SetAdvert(houseAd);
+            gameObject.SetActive(true);
+        }
+        else
+        {
+            gameObject.SetActive(false);
+        }
     }
 
     /// <summary>

@@ -496,7 +496,7 @@ public class FXManager : MonoBehaviour {
 		} else {
 			GameObject tempGO = (GameObject)Instantiate (missilePrefab);
 			tempGO.transform.parent = this.transform;
-			Missile missile = tempGO.AddComponent<Missile> ();
+			Missile missile = tempGO.GetComponent<Missile> ();
 			activeMissiles.Add (missile);
 			AudioManager.Instance.PlaySound(AudioManager.Instance.missileSound, false, 1);
 			return missile;

@@ -17,6 +17,7 @@ public static class TestScene
         Directory.CreateDirectory(dir);
         Application.SetPersistentDataPath(dir);
         PlayerPrefs.DeleteAll();
+        PluginInterface.Reset();
         ResetStatics(typeof(GameData));
         ResetStatics(typeof(SaveData));
         ResetStatics(typeof(AVAchievementManager));

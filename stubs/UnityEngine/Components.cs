@@ -1,0 +1,304 @@
+// Stand-in for the Unity engine's built-in components and assets (host program), headless: bodies
+// move, animations, particles and sounds keep time, but nothing is drawn or heard.
+using System;
+
+namespace UnityEngine
+{
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity;
+        public Vector3 angularVelocity;
+        public float mass = 1;
+        public bool useGravity = true;
+        public bool isKinematic;
+        public float drag;
+
+        public void AddForce(Vector3 force)
+        {
+            velocity += force / mass * 0.02f;
+        }
+
+        public void AddForce(float x, float y, float z)
+        {
+            AddForce(new Vector3(x, y, z));
+        }
+
+        public void AddTorque(Vector3 torque)
+        {
+            angularVelocity += torque / mass * 0.02f;
+        }
+
+        internal override void EngineTick(float deltaTime)
+        {
+            if (isKinematic)
+            {
+                return;
+            }
+            if (useGravity)
+            {
+                velocity += new Vector3(0, -9.81f * deltaTime, 0);
+            }
+            velocity *= Mathf.Clamp01(1 - drag * deltaTime);
+            transform.position += velocity * deltaTime;
+            // The engine caps the turn rate at its default 7 rad/s.
+            Vector3 spin = angularVelocity.magnitude > 7 ? angularVelocity.normalized * 7 : angularVelocity;
+            transform.rotation = Quaternion.Euler(spin * (Mathf.Rad2Deg * deltaTime)) * transform.rotation;
+        }
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public Material sharedMaterial;
+
+        public Material material
+        {
+            get => sharedMaterial ??= new Material();
+            set => sharedMaterial = value;
+        }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class Material : Object
+    {
+        public Color color = Color.white;
+
+        public Material()
+        {
+        }
+
+        public Material(Material source)
+        {
+            color = source.color;
+            name = source.name;
+        }
+    }
+
+    public struct Color
+    {
+        public float r, g, b, a;
+
+        public Color(float r, float g, float b, float a = 1)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+
+        public static Color red => new Color(1, 0, 0);
+        public static Color green => new Color(0, 1, 0);
+        public static Color blue => new Color(0, 0, 1);
+        public static Color white => new Color(1, 1, 1);
+        public static Color black => new Color(0, 0, 0);
+        public static Color yellow => new Color(1, 0.92f, 0.016f);
+        public static Color grey => new Color(0.5f, 0.5f, 0.5f);
+        public static Color gray => grey;
+        public static Color clear => new Color(0, 0, 0, 0);
+
+        public static Color Lerp(Color from, Color to, float t)
+        {
+            t = Mathf.Clamp01(t);
+            return new Color(from.r + (to.r - from.r) * t, from.g + (to.g - from.g) * t, from.b + (to.b - from.b) * t, from.a + (to.a - from.a) * t);
+        }
+    }
+
+    public class ParticleSystem : Component
+    {
+        public bool playOnAwake = true;
+        public float duration = 1;
+        public bool loop;
+        public bool isPlaying { get; private set; }
+        float playedTime;
+
+        void OnEnable()
+        {
+            if (playOnAwake)
+            {
+                isPlaying = false;
+                Play();
+            }
+        }
+
+        public void Play()
+        {
+            if (!isPlaying)
+            {
+                isPlaying = true;
+                playedTime = 0;
+            }
+        }
+
+        public void Stop()
+        {
+            isPlaying = false;
+        }
+
+        // No particles exist headless, so there is nothing to remove.
+        public void Clear()
+        {
+        }
+
+        public bool IsAlive() => isPlaying;
+
+        internal override void EngineTick(float deltaTime)
+        {
+            playedTime += deltaTime;
+            if (!loop && playedTime >= duration)
+            {
+                isPlaying = false;
+            }
+        }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal string state;
+        public float normalizedTime;
+
+        public bool IsName(string name) => name == state;
+    }
+
+    // Every state's clip lasts one second.
+    public class Animator : Behaviour
+    {
+        public float speed = 1;
+        AnimatorStateInfo current;
+
+        public void Play(string stateName)
+        {
+            current = new AnimatorStateInfo { state = stateName };
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => current;
+
+        internal override void EngineTick(float deltaTime)
+        {
+            current.normalizedTime += deltaTime * speed;
+        }
+    }
+
+    public class AudioClip : Object
+    {
+        public AudioClip(string name)
+        {
+            this.name = name;
+        }
+    }
+
+    // Clips have no length here: a clip that does not loop has played out by the next frame.
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1;
+        public bool mute;
+        public bool loop;
+        public bool isPlaying { get; private set; }
+        public AudioClip lastPlayed { get; private set; }
+
+        public void Play()
+        {
+            if (clip != null)
+            {
+                isPlaying = true;
+                lastPlayed = clip;
+            }
+        }
+
+        public void Stop()
+        {
+            isPlaying = false;
+        }
+
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1)
+        {
+            lastPlayed = clip;
+        }
+
+        internal override void EngineTick(float deltaTime)
+        {
+            isPlaying &= loop;
+        }
+    }
+
+    public class AudioListener : Behaviour
+    {
+        public static float volume = 1;
+    }
+
+    public class Camera : Behaviour
+    {
+        public float fieldOfView = 60;
+    }
+
+    public enum LightShadows
+    {
+        None,
+        Hard,
+        Soft
+    }
+
+    public class Light : Behaviour
+    {
+        public LightShadows shadows;
+        public float intensity = 1;
+        public Color color = Color.white;
+    }
+
+    public class Sprite : Object
+    {
+        public Bounds bounds = new Bounds(Vector3.zero, new Vector3(1, 1, 0));
+        public float pixelsPerUnit = 100;
+    }
+
+    public class Texture : Object
+    {
+        public int width, height;
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+        }
+    }
+
+    public class RenderTexture : Texture
+    {
+    }
+
+    public class TooltipAttribute : Attribute
+    {
+        public TooltipAttribute(string tooltip)
+        {
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public class RequireComponentAttribute : Attribute
+    {
+        public RequireComponentAttribute(Type requiredComponent)
+        {
+        }
+    }
+
+    public class SerializeField : Attribute
+    {
+    }
+
+    public class HideInInspector : Attribute
+    {
+    }
+
+    public class HeaderAttribute : Attribute
+    {
+        public HeaderAttribute(string header)
+        {
+        }
+    }
+}
