@@ -119,8 +119,8 @@ public static class Program
 
     static void Show()
     {
-        foreach (Menu menu in SceneBuilder.root.GetComponentsInChildren<Menu>())
-            Console.WriteLine("menu: " + menu.GetType().Name);
+        object shown = typeof(MenuManager).GetField("currentMenu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MenuManager.Instance);
+        Console.WriteLine("menu: " + shown.GetType().Name);
         foreach (TextMeshProUGUI text in SceneBuilder.root.GetComponentsInChildren<TextMeshProUGUI>())
         {
             if (!string.IsNullOrEmpty(text.text))

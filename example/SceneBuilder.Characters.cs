@@ -9,7 +9,7 @@ public static partial class SceneBuilder
     /// </summary>
     static PlayerController[] BuildCharacters()
     {
-        PlayerController ufo = Character("ufo", PlayerController.Rarity.RARE, "UFO Steals Cows", "Farmers Look To The Sky",
+        PlayerController ufo = Character("ufo", "UFO", PlayerController.Rarity.RARE, "UFO Steals Cows", "Farmers Look To The Sky",
             "Aliens abduct {0} cows", "{0} cows beamed up overnight");
         ufo.CanSpawnCows = true;
         UFOController saucer = Make<UFOController>("UFO", ufo.transform);
@@ -19,34 +19,34 @@ public static partial class SceneBuilder
         saucer.physicsBody = saucer.gameObject.AddComponent<Rigidbody>();
         saucer.physicsBody.useGravity = false;
 
-        PlayerController knight = Character("knight", PlayerController.Rarity.RARE, "Knight Storms The Realm", "Castle Walls Fall",
+        PlayerController knight = Character("knight", "Knight", PlayerController.Rarity.RARE, "Knight Storms The Realm", "Castle Walls Fall",
             "Knight wrecks ${0} of the kingdom", "Royal repairs cost ${0}");
         knight.environment = PlayerController.Environment.FANTASY;
-        PlayerController mimic = Character("mimic", PlayerController.Rarity.EPIC, "Chest Bites Back", "Mimic Runs Amok",
+        PlayerController mimic = Character("mimic", "Mimic", PlayerController.Rarity.EPIC, "Chest Bites Back", "Mimic Runs Amok",
             "Mimic swallows ${0} of the realm", "Treasure hunt costs ${0}");
         mimic.environment = PlayerController.Environment.FANTASY;
-        PlayerController death = Character("death", PlayerController.Rarity.EPIC, "Death Takes A Stroll", "Reaper Reaps The City",
+        PlayerController death = Character("death", "Death", PlayerController.Rarity.EPIC, "Death Takes A Stroll", "Reaper Reaps The City",
             "Death leaves ${0} of damage", "Grim toll hits ${0}");
         death.CanSpawnPumpkins = true;
-        PlayerController skelaton = Character("skelaton", PlayerController.Rarity.RARE, "Bones Rattle Downtown", "Skeleton Crew Strikes",
+        PlayerController skelaton = Character("skelaton", "Skelaton", PlayerController.Rarity.RARE, "Bones Rattle Downtown", "Skeleton Crew Strikes",
             "Skeleton smashes ${0} of the city", "Spooky spree costs ${0}");
         skelaton.CanSpawnPumpkins = true;
 
         return new PlayerController[]
         {
-            Character("unlockeddefault", PlayerController.Rarity.COMMON, "Monster Attacks City", "Giant Beast Rampages",
+            Character("unlockeddefault", "Monster", PlayerController.Rarity.COMMON, "Monster Attacks City", "Giant Beast Rampages",
                 "Monster causes ${0} of damage", "Damage bill tops ${0}"),
             ufo, knight, mimic, death, skelaton,
-            Character("jawz", PlayerController.Rarity.LEGENDARY, "Shark On Land", "Jaws Walks The Streets",
+            Character("jawz", "Jawz", PlayerController.Rarity.LEGENDARY, "Shark On Land", "Shark Walks The Streets",
                 "Shark chomps ${0} of the city", "Bite marks cost ${0}"),
-            Character("gran", PlayerController.Rarity.LEGENDARY, "Angry Gran Unleashed", "Gran Wants Quiet",
+            Character("gran", "Gran", PlayerController.Rarity.LEGENDARY, "Gran Goes Wild", "Gran Wants Quiet",
                 "Gran flattens ${0} of the town", "Nobody crosses Gran: ${0}"),
         };
     }
 
-    static PlayerController Character(string id, PlayerController.Rarity rarity, string headline1, string headline2, string tagline1, string tagline2)
+    static PlayerController Character(string id, string name, PlayerController.Rarity rarity, string headline1, string headline2, string tagline1, string tagline2)
     {
-        PlayerController character = MakePrefab<PlayerController>(id);
+        PlayerController character = MakePrefab<PlayerController>(name);
         character.gameObject.layer = GameData.PlayerLayer;
         character.gameObject.AddComponent<SphereCollider>().radius = 3;
         character.unlockReferenceName = id;

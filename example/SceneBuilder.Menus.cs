@@ -28,8 +28,13 @@ public static partial class SceneBuilder
         hud.rageBarLeft = UIObject<Image>("rageBarLeft", hud.transform);
         hud.rageBarLeft.sprite = new Sprite();
         hud.damageBuildingsTutorial = Hidden("damageBuildingsTutorial", hud.transform);
+        Label(hud.damageBuildingsTutorial, "Smash buildings to fill your rage");
         hud.rampageTutorial = Hidden("rampageTutorial", hud.transform);
+        Label(hud.rampageTutorial, "Rage full: press Rampage");
         hud.rearDamageTutorial = Hidden("rearDamageTutorial", hud.transform);
+        Label(hud.rearDamageTutorial, "Watch your back: vehicles hurt you from behind");
+        hud.tapText = Hidden("tapText", hud.transform);
+        Label(hud.tapText, "Tap to continue");
         FillUI(hud);
 
         StartScreen start = UIObject<StartScreen>("StartScreen", canvas);
@@ -162,6 +167,14 @@ public static partial class SceneBuilder
         GameObject go = UIObject(name, parent);
         go.SetActive(false);
         return go;
+    }
+
+    /// <summary>
+    /// The words the screen shows on that object.
+    /// </summary>
+    static void Label(GameObject go, string text)
+    {
+        UIObject<TextMeshProUGUI>("label", go.transform).text = text;
     }
 
     static T Panel<T>(string name, Transform parent) where T : Component

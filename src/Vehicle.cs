@@ -52,7 +52,7 @@ public abstract class Vehicle : MonoBehaviour
     {
         GameData.score += 2500;
         GameData.rampageValue += 20000;
-        GameData.threatLevel += 0.2f;
+        GameData.threatLevel = Mathf.Min(10, GameData.threatLevel + 0.2f);
 
         GameObject explosion = FXManager.Instance.GetBigExplosion();
         explosion.transform.position = transform.position + new Vector3(0, boxCollider.size.y / 2, 0);
