@@ -34,14 +34,7 @@ public class BuyCharacterPanel : MonoBehaviour
 
 	public void BuyBtn_OnClick()
 	{
-		string id = monster.purchaseReferenceName;
-		PluginInterface.BillingInstance.Purchase(id, paid =>
-		{
-			if (paid)
-			{
-				MenuManager.Instance.GoToBoughtCharacterScreen(id, false);
-			}
-		});
+		MenuManager.Instance.BuyCharacter(monster.purchaseReferenceName);
 	}
 
 	public void CloseBtn_OnClick()

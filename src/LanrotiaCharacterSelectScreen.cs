@@ -74,14 +74,7 @@ public class LanrotiaCharacterSelectScreen : Menu
 
 	public void BuyBtn_OnClick()
 	{
-		string id = shownMonster.purchaseReferenceName;
-		PluginInterface.BillingInstance.Purchase(id, paid =>
-		{
-			if (paid)
-			{
-				MenuManager.Instance.GoToBoughtCharacterScreen(id, false);
-			}
-		});
+		MenuManager.Instance.BuyCharacter(shownMonster.purchaseReferenceName);
 	}
 
 	public void BackBtn_OnClick()

@@ -133,6 +133,20 @@ public class MenuManager : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// Asks billing for the character; a paid answer unlocks it and shows it.
+	/// </summary>
+	public void BuyCharacter(string purchaseReferenceName)
+	{
+		PluginInterface.BillingInstance.Purchase(purchaseReferenceName, paid =>
+		{
+			if (paid)
+			{
+				GoToBoughtCharacterScreen(purchaseReferenceName, false);
+			}
+		});
+	}
+
 	public bool IsInGame()
 	{
 		return currentMenu == hud;

@@ -10,7 +10,6 @@ public class MenuTests
 
     static GameController Begin()
     {
-        PluginInterface.Reset();
         return TestScene.Start();
     }
 

@@ -12,6 +12,17 @@ public static class TestScene
 
     public static GameController Start(int seed = 1)
     {
+        Reset(seed);
+        GameController gameController = SceneBuilder.Build();
+        Run(Frame);
+        return gameController;
+    }
+
+    /// <summary>
+    /// No objects, a new save folder, and the game's static state as before the first test.
+    /// </summary>
+    public static void Reset(int seed = 1)
+    {
         Scene.Reset();
         string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
@@ -22,9 +33,6 @@ public static class TestScene
         ResetStatics(typeof(SaveData));
         ResetStatics(typeof(AVAchievementManager));
         Random.InitState(seed);
-        GameController gameController = SceneBuilder.Build();
-        Run(Frame);
-        return gameController;
     }
 
     static readonly System.Collections.Generic.Dictionary<FieldInfo, object> initial = new System.Collections.Generic.Dictionary<FieldInfo, object>();
