@@ -12,12 +12,10 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        public float fillAmount = 1;
     }
 
     public class Button : MonoBehaviour
     {
-        public bool interactable = true;
     }
 }
 

@@ -83,13 +83,6 @@ namespace UnityEngine
         {
             Console.WriteLine("OpenURL: " + url);
         }
-
-        // The engine writes the prefs on quit; the host decides when to stop.
-        public static void Quit()
-        {
-            PlayerPrefs.Save();
-            Console.WriteLine("Quit");
-        }
     }
 
     public class TextAsset : Object

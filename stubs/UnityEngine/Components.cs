@@ -11,7 +11,6 @@ namespace UnityEngine
         public float mass = 1;
         public bool useGravity = true;
         public bool isKinematic;
-        public float drag;
 
         public void AddForce(Vector3 force)
         {
@@ -38,7 +37,6 @@ namespace UnityEngine
             {
                 velocity += new Vector3(0, -9.81f * deltaTime, 0);
             }
-            velocity *= Mathf.Clamp01(1 - drag * deltaTime);
             transform.position += velocity * deltaTime;
             // The engine caps the turn rate at its default 7 rad/s.
             Vector3 spin = angularVelocity.magnitude > 7 ? angularVelocity.normalized * 7 : angularVelocity;
@@ -189,38 +187,12 @@ namespace UnityEngine
         }
     }
 
-    // Clips have no length here: a clip that does not loop has played out by the next frame.
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public float volume = 1;
         public bool mute;
-        public bool loop;
-        public bool isPlaying { get; private set; }
-        public AudioClip lastPlayed { get; private set; }
-
-        public void Play()
-        {
-            if (clip != null)
-            {
-                isPlaying = true;
-                lastPlayed = clip;
-            }
-        }
-
-        public void Stop()
-        {
-            isPlaying = false;
-        }
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1)
         {
-            lastPlayed = clip;
-        }
-
-        internal override void EngineTick(float deltaTime)
-        {
-            isPlaying &= loop;
         }
     }
 
@@ -231,7 +203,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60;
     }
 
     public enum LightShadows
@@ -244,8 +215,6 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public LightShadows shadows;
-        public float intensity = 1;
-        public Color color = Color.white;
     }
 
     public class Sprite : Object
@@ -256,16 +225,10 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public int width, height;
     }
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
     }
 
     public class RenderTexture : Texture
@@ -283,21 +246,6 @@ namespace UnityEngine
     public class RequireComponentAttribute : Attribute
     {
         public RequireComponentAttribute(Type requiredComponent)
-        {
-        }
-    }
-
-    public class SerializeField : Attribute
-    {
-    }
-
-    public class HideInInspector : Attribute
-    {
-    }
-
-    public class HeaderAttribute : Attribute
-    {
-        public HeaderAttribute(string header)
         {
         }
     }

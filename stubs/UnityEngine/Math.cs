@@ -163,41 +163,6 @@ namespace UnityEngine
         }
 
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
-
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            Quaternion q = Mix(a, b, 1 - t, Dot(a, b) < 0 ? -t : t);
-            double m = Math.Sqrt(Dot(q, q));
-            return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-        }
-
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            double d = Dot(a, b), sign = d < 0 ? -1 : 1;
-            d = Math.Abs(d);
-            if (d > 0.9995)
-            {
-                return Lerp(a, b, t);
-            }
-            double angle = Math.Acos(d), s = Math.Sin(angle);
-            return Mix(a, b, Math.Sin((1 - t) * angle) / s, sign * Math.Sin(t * angle) / s);
-        }
-
-        static double Dot(Quaternion a, Quaternion b) => (double)a.x * b.x + (double)a.y * b.y + (double)a.z * b.z + (double)a.w * b.w;
-        static Quaternion Mix(Quaternion a, Quaternion b, double i, double j) => new Quaternion(a.x * i + b.x * j, a.y * i + b.y * j, a.z * i + b.z * j, a.w * i + b.w * j);
-
-        // With the world's up as up: pitch and yaw of the direction, no roll.
-        public static Quaternion LookRotation(Vector3 forward)
-        {
-            float m = forward.magnitude;
-            if (m < 1e-6f)
-            {
-                return identity;
-            }
-            return Euler((float)(-Math.Asin(Math.Clamp(forward.y / m, -1, 1)) * 180 / Math.PI), Mathf.Atan2(forward.x, forward.z) * Mathf.Rad2Deg, 0);
-        }
     }
 
     public struct Bounds
@@ -238,10 +203,8 @@ namespace UnityEngine
         public static int Abs(int i) => Math.Abs(i);
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
-        public static float Tan(float f) => (float)Math.Tan(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
-        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
@@ -250,16 +213,12 @@ namespace UnityEngine
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => Clamp(value, 0, 1);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static float MoveTowards(float current, float target, float maxDelta) => Abs(target - current) <= maxDelta ? target : current + Sign(target - current) * maxDelta;
-        public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0, length);
         public static float Round(float f) => (float)Math.Round(f);
         public static float Floor(float f) => (float)Math.Floor(f);
         public static float Ceil(float f) => (float)Math.Ceiling(f);
         public static int RoundToInt(float f) => (int)Math.Round(f);
         public static int FloorToInt(float f) => (int)Math.Floor(f);
-        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
         public static float Sign(float f) => f >= 0 ? 1 : -1;
-        public static bool Approximately(float a, float b) => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), float.Epsilon * 8);
     }
 
     public static class Random
@@ -277,18 +236,5 @@ namespace UnityEngine
         public static float Range(float a, float b) => a + value * (b - a);
         public static int Range(int a, int b) => b <= a ? a : a + random.Next(b - a);
 
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                Vector3 v;
-                do
-                {
-                    v = new Vector3(value * 2 - 1, value * 2 - 1, value * 2 - 1);
-                }
-                while (v.sqrMagnitude > 1);
-                return v;
-            }
-        }
     }
 }

@@ -111,8 +111,6 @@ namespace UnityEngine
             return Scale(Quaternion.Inverse(localRotation) * (point - localPosition), localScale, true);
         }
 
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-        public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
 
         // Component-wise product, or quotient (a zero scale gives zero, not infinity).
         static Vector3 Scale(Vector3 a, Vector3 b, bool divide) => divide
