@@ -38,7 +38,7 @@ public static class Program
             {
                 Run(words);
             }
-            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
             {
                 Console.WriteLine("usage: wait S | hold KEY S | press KEY | click Component Method [N] | show | quit");
             }
@@ -97,7 +97,8 @@ public static class Program
     }
 
     /// <summary>
-    /// A tap on a button: calls the public method on the Nth active component of that type.
+    /// A tap on a button: calls the public method on the Nth active component of that type, unless
+    /// the button that the method's name tells of is hidden.
     /// </summary>
     static void Click(string component, string method, int index)
     {
@@ -110,11 +111,31 @@ public static class Program
                 Console.WriteLine(component + " has no public method " + method + "()");
                 return;
             }
+            GameObject button = Button(behaviour, method);
+            if (button != null && !button.activeInHierarchy)
+            {
+                Console.WriteLine(component + " " + button.name + " is not on screen");
+                return;
+            }
             info.Invoke(behaviour, null);
             Scene.Tick(Frame);
             return;
         }
         Console.WriteLine(component + " is not on screen");
+    }
+
+    /// <summary>
+    /// The button that the method's name tells of (GiftBtn_OnClick: giftBtn, TryBtnPressed: tryBtn),
+    /// where the component has a field of that name; else null.
+    /// </summary>
+    static GameObject Button(MonoBehaviour behaviour, string method)
+    {
+        int end = method.IndexOf("_On");
+        if (end < 0) end = method.IndexOf("Pressed");
+        if (end <= 0) return null;
+        string name = char.ToLowerInvariant(method[0]) + method.Substring(1, end - 1);
+        object button = behaviour.GetType().GetField(name, BindingFlags.Public | BindingFlags.Instance)?.GetValue(behaviour);
+        return button as GameObject ?? (button as Component)?.gameObject;
     }
 
     static void Show()

@@ -79,7 +79,8 @@ public static partial class SceneBuilder
     }
 
     /// <summary>
-    /// The main view (newspaper, the three slide-in bars, the button base, the promo) and the
+    /// The main view (newspaper, the three slide-in bars, the button base, the promo, the house
+    /// advert) and the
     /// panels beside it, as GiftPanel hides the main view while it shows.
     /// </summary>
     static GameOver BuildGameOver(Transform canvas, GameController gameController, PlayerController[] characters)
@@ -131,6 +132,10 @@ public static partial class SceneBuilder
         gameOver.promoAd.jawz = characters[6];
         gameOver.promoAd.gran = characters[7];
         gameOver.promoAd.gameObject.SetActive(false);
+        AVAdRenderer houseAd = UIObject<AVAdRenderer>("houseAd", main);
+        houseAd.slotName = "gameover";
+        houseAd.defaultLocationAndroid = "com.torriro.angrygranupupjump";
+        gameOver.houseAd = houseAd.gameObject;
 
         GiftPanel gift = UIObject<GiftPanel>("giftPanel", gameOver.transform);
         gift.mainGameOver = main.gameObject;

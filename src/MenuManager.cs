@@ -85,9 +85,12 @@ public class MenuManager : MonoBehaviour
 		ShowMenu(pauseScreen);
 	}
 
+	/// <summary>
+	/// Brings the HUD back as it was left, without MyEnable, which resets the shown score for a new run.
+	/// </summary>
 	public void ResumeGame()
 	{
-		ShowMenu(hud);
+		SetVisible(hud);
 	}
 
 	public void ShowSettingsScreen()

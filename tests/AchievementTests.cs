@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// Achievements (points at death, character unlocks, each reported once, kept in PlayerPrefs) and
-/// the promo advert on the first game over.
+/// the promo and house adverts on the game over.
 /// </summary>
 public class AchievementTests
 {
@@ -81,6 +81,18 @@ public class AchievementTests
 
         Assert.True(promo.gameObject.activeSelf);
         Assert.Contains("OpenURL: market://details?id=com.torriro.smashymon", Output(promo.Click));
+    }
+
+    [Fact]
+    public void TheHouseAdvertOpensItsDefaultStorePageAndCloses()
+    {
+        TestScene.Start();
+        DieWithScore(0);
+        AVAdRenderer houseAd = MenuManager.Instance.gameOver.houseAd.GetComponent<AVAdRenderer>();
+
+        Assert.Contains("OpenURL: market://details?id=com.torriro.angrygranupupjump", Output(houseAd.Click));
+        houseAd.Close();
+        Assert.False(houseAd.gameObject.activeSelf);
     }
 
     [Fact]

@@ -67,6 +67,8 @@ public class MenuTests
     {
         GameController gc = Begin();
         Tap();
+        GameData.score = 40000;
+        TestScene.Run(1);
         TestScene.Hold(KeyCode.Escape, TestScene.Frame);
         PauseScreen pause = Menus.pauseScreen;
         Assert.True(pause.gameObject.activeSelf);
@@ -83,7 +85,10 @@ public class MenuTests
         Assert.Equal(1, PlayerPrefs.GetInt("Muted", 0));
         Assert.Equal(0, PlayerPrefs.GetInt("HighQuality", 1));
 
+        string shown = Menus.hud.scoreTxt.text;
         pause.ResumeBtn_OnClick();
+        Assert.Equal(shown, Menus.hud.scoreTxt.text);
+        Assert.NotEqual("$0", shown);
         Assert.True(Menus.IsInGame());
         Assert.False(pause.gameObject.activeSelf);
         TestScene.Run(0.5f);
