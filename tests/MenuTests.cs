@@ -324,4 +324,22 @@ public class MenuTests
         Assert.False(SaveData.CharacterUnlocked(tried));
         Assert.Equal("unlockeddefault", gc.GetPlayer().unlockReferenceName);
     }
+
+    [Fact]
+    public void APaidPurchaseUnlocksTheCharacterAndShowsItOnTheSelectScreen()
+    {
+        GameController gc = Begin();
+        Menus.startScreen.CharacterBtn_OnClick();
+        LanrotiaCharacterSelectScreen select = Menus.characterSelect;
+        LanrotiaCharacterButton knight = select.buttonHolder.GetComponentsInChildren<LanrotiaCharacterButton>()[2];
+        knight.MyClick();
+        PluginInterface.BillingInstance.SetAnswerPaid(true);
+        select.BuyBtn_OnClick();
+        Assert.True(SaveData.CharacterUnlocked("knight"));
+        Assert.True(select.gameObject.activeSelf);
+        Assert.Equal(knight.monster.spriteicon, select.monsterIcon.sprite);
+        Assert.Equal("UNLOCKED!", select.monsterText.text);
+        Assert.False(select.buyBtn.activeSelf);
+        Assert.Equal("knight", gc.GetPlayer().unlockReferenceName);
+    }
 }

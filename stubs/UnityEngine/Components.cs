@@ -8,13 +8,12 @@ namespace UnityEngine
     {
         public Vector3 velocity;
         public Vector3 angularVelocity;
-        public float mass = 1;
         public bool useGravity = true;
         public bool isKinematic;
 
         public void AddForce(Vector3 force)
         {
-            velocity += force / mass * 0.02f;
+            velocity += force * 0.02f;
         }
 
         public void AddForce(float x, float y, float z)
@@ -24,7 +23,7 @@ namespace UnityEngine
 
         public void AddTorque(Vector3 torque)
         {
-            angularVelocity += torque / mass * 0.02f;
+            angularVelocity += torque * 0.02f;
         }
 
         internal override void EngineTick(float deltaTime)
@@ -88,14 +87,10 @@ namespace UnityEngine
         }
 
         public static Color red => new Color(1, 0, 0);
-        public static Color green => new Color(0, 1, 0);
         public static Color blue => new Color(0, 0, 1);
         public static Color white => new Color(1, 1, 1);
         public static Color black => new Color(0, 0, 0);
-        public static Color yellow => new Color(1, 0.92f, 0.016f);
         public static Color grey => new Color(0.5f, 0.5f, 0.5f);
-        public static Color gray => grey;
-        public static Color clear => new Color(0, 0, 0, 0);
 
         public static Color Lerp(Color from, Color to, float t)
         {
@@ -106,33 +101,29 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool playOnAwake = true;
         public float duration = 1;
         public bool loop;
-        public bool isPlaying { get; private set; }
+        bool playing;
         float playedTime;
 
         void OnEnable()
         {
-            if (playOnAwake)
-            {
-                isPlaying = false;
-                Play();
-            }
+            playing = false;
+            Play();
         }
 
         public void Play()
         {
-            if (!isPlaying)
+            if (!playing)
             {
-                isPlaying = true;
+                playing = true;
                 playedTime = 0;
             }
         }
 
         public void Stop()
         {
-            isPlaying = false;
+            playing = false;
         }
 
         // No particles exist headless, so there is nothing to remove.
@@ -140,14 +131,14 @@ namespace UnityEngine
         {
         }
 
-        public bool IsAlive() => isPlaying;
+        public bool IsAlive() => playing;
 
         internal override void EngineTick(float deltaTime)
         {
             playedTime += deltaTime;
             if (!loop && playedTime >= duration)
             {
-                isPlaying = false;
+                playing = false;
             }
         }
     }

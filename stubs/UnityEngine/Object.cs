@@ -358,25 +358,6 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in Scene.coroutines)
-            {
-                if (ReferenceEquals(co.owner, this) && ReferenceEquals(co.routine, routine))
-                {
-                    co.done = true;
-                }
-            }
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.done = true;
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine co in Scene.coroutines)

@@ -24,8 +24,7 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.unscaledDeltaTime = dt;
-            Time.deltaTime = dt * Time.timeScale;
-            Time.unscaledTime += dt;
+            Time.deltaTime = dt;
             Time.time += Time.deltaTime;
             Input.NextFrame();
             components.RemoveAll(c => c.destroyed);
@@ -83,9 +82,8 @@ namespace UnityEngine
             coroutines.Clear();
             version++;
             Input.Clear();
-            Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = 0;
+            Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0;
             Time.frameCount = 0;
-            Time.timeScale = 1;
         }
 
         internal static List<T> ActiveComponents<T>() where T : Component
@@ -210,14 +208,12 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
-        public static float timeScale { get; set; } = 1;
         public static int frameCount { get; internal set; }
     }
 
     public enum KeyCode
     {
-        A, D, LeftArrow, RightArrow, UpArrow, DownArrow, Escape, Space, Return
+        A, D, LeftArrow, RightArrow, Escape
     }
 
     // The host sets keys between frames; each frame sees the keys as they were when it began.
@@ -258,7 +254,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.Out.WriteLine(message ?? "Null");
-        public static void LogWarning(object message) => Log(message);
         public static void LogError(object message) => Log(message);
     }
 }
