@@ -351,7 +351,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine { owner = this, routine = routine };
+            Coroutine co = new Coroutine { owner = this };
             co.stack.Push(routine);
             Scene.coroutines.Add(co);
             co.Step();
@@ -392,7 +392,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator routine;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         object wait;
