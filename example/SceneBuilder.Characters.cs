@@ -3,7 +3,7 @@ using UnityEngine;
 public static partial class SceneBuilder
 {
     /// <summary>
-    /// The eight character prefabs, each a layer-14 root with its collider: the default city
+    /// The eight character prefabs, each a layer-14 root with its colliders: the default city
     /// monster, the UFO (cow mode), knight and mimic (fantasy), death and skelaton (pumpkin mode),
     /// jawz and gran.
     /// </summary>
@@ -49,6 +49,9 @@ public static partial class SceneBuilder
         PlayerController character = MakePrefab<PlayerController>(name);
         character.gameObject.layer = GameData.PlayerLayer;
         character.gameObject.AddComponent<SphereCollider>().radius = 3;
+        // The giant's body rises from the top of that sphere to above the height where helicopters
+        // fly, so a helicopter can be smashed; its footprint lies inside the sphere's.
+        AddBox(character.gameObject, new Vector3(3, 20, 3), GameData.PlayerLayer, true).center = new Vector3(0, 13, 0);
         character.unlockReferenceName = id;
         character.purchaseReferenceName = "com.game." + (id == "unlockeddefault" ? "default" : id);
         character.spriteicon = new Sprite();

@@ -12,11 +12,13 @@ public static partial class SceneBuilder
         bool fantasy = world == "fantasy";
         VehicleManager manager = Make<VehicleManager>(fantasy ? "Fantasy Vehicles" : "City Vehicles");
 
+        // Traffic is 5 long: a car waiting to turn left stops 8.4 before the junction's centre, so
+        // its nose stays out of the crossing lane, where the crossing car's IsVehicleInFront looks.
         manager.trafficPrefabs = new NonHostileVehicle[]
         {
-            MakeVehicle<NonHostileVehicle>(fantasy ? "Cart" : "Car", 10f, new Vector3(3, 2, 6), GameData.TrafficLayer),
-            MakeVehicle<NonHostileVehicle>(fantasy ? "Carriage" : "Taxi", 12f, new Vector3(3, 2, 6), GameData.TrafficLayer),
-            MakeVehicle<NonHostileVehicle>(fantasy ? "Hay Wagon" : "Van", 8f, new Vector3(3, 3, 7), GameData.TrafficLayer),
+            MakeVehicle<NonHostileVehicle>(fantasy ? "Cart" : "Car", 10f, new Vector3(3, 2, 5), GameData.TrafficLayer),
+            MakeVehicle<NonHostileVehicle>(fantasy ? "Carriage" : "Taxi", 12f, new Vector3(3, 2, 5), GameData.TrafficLayer),
+            MakeVehicle<NonHostileVehicle>(fantasy ? "Hay Wagon" : "Van", 8f, new Vector3(3, 3, 5), GameData.TrafficLayer),
         };
 
         MilitaryVehicle patrol = MakeMilitary(fantasy ? "Guard" : "Police Car", 1, 10f, 20f, 40f);

@@ -79,6 +79,32 @@ public class VehicleTests
     }
 
     [Fact]
+    public void ALeftTurnerAndACarCrossingInFrontOfItBothGetThrough()
+    {
+        GameController gc = TestScene.Start();
+        NonHostileVehicle[] prefabs = gc.cityWorld.vehicleManager.trafficPrefabs;
+        Vector3 junction = new Vector3(4000, 0, 4000);
+        // Heading east to turn north, it gives way to the car heading south through the crossing.
+        NonHostileVehicle turner = Place(prefabs[1], junction + new Vector3(-8.5f, 0, -4.2f));
+        turner.transform.rotation = Quaternion.Euler(0, 270, 0);
+        turner.currentDirection = Dir.EAST;
+        turner.targetJunction = new RoadInfo { location = junction, north = true };
+        NonHostileVehicle crossing = Place(prefabs[0], junction + new Vector3(-4.2f, 0, 6));
+        crossing.transform.rotation = Quaternion.identity;
+        crossing.currentDirection = Dir.SOUTH;
+        crossing.targetJunction = new RoadInfo { location = junction - new Vector3(0, 0, 500) };
+        for (int f = 0; f < 150; f++)
+        {
+            turner.MyUpdate(new List<Tile>(), Vector3.zero, null);
+            crossing.MyUpdate(new List<Tile>(), Vector3.zero, null);
+            TestScene.Run(TestScene.Frame);
+        }
+        Assert.True(crossing.transform.position.z < junction.z - 10, "crossing car stopped");
+        Assert.False(turner.turning);
+        Assert.True(Flat(turner.transform.position, junction + new Vector3(4.2f, 0, 8.4f)) < 1, "turner stopped");
+    }
+
+    [Fact]
     public void GetTargetJunctionFollowsTheRoadLineAcrossLaidTiles()
     {
         GameController gc = TestScene.Start();
@@ -263,11 +289,28 @@ public class VehicleTests
     }
 
     [Fact]
+    public void AHelicopterThatTheMonsterRunsIntoExplodes()
+    {
+        GameController gc = TestScene.Start();
+        MenuManager.Instance.StartGame();
+        gc.cityWorld.vehicleManager.maxMilitary = 0;
+        GameData.threatLevel = 8;
+        TestScene.Run(TestScene.Frame);
+        Helicopter heli = Assert.Single(All<Helicopter>(gc));
+        int score = GameData.score;
+        heli.transform.position = gc.GetPlayer().transform.position + new Vector3(0, 20, 4);
+        TestScene.Run(TestScene.Frame);
+        Assert.True(heli.hasExploded);
+        Assert.True(GameData.score >= score + 2500);
+    }
+
+    [Fact]
     public void MissilesCollapseBuildingsAndHurtThePlayer()
     {
         GameController gc = TestScene.Start();
         BuildingPiece building = gc.cityWorld.tiles[0].buildings[0];
-        Fire(new Vector3(0, 10, 0), building.GetComponentInChildren<BoxCollider>().bounds.center);
+        Vector3 target = building.GetComponentInChildren<BoxCollider>().bounds.center;
+        Fire(target + new Vector3(0, 10, 0), target);
         Assert.True(building.IsCollapsed());
         Assert.Equal(3f, GameData.playerHealth);
         Fire(new Vector3(0, 3, -40), gc.GetPlayer().transform.position);
