@@ -11,6 +11,7 @@ namespace UnityEngine
         public bool useGravity = true;
         public bool isKinematic;
 
+        // A force acts for one 0.02 s physics step on a body of mass 1.
         public void AddForce(Vector3 force)
         {
             velocity += force * 0.02f;
