@@ -80,8 +80,7 @@ public static partial class SceneBuilder
 
     /// <summary>
     /// The main view (newspaper, the three slide-in bars, the button base, the promo, the house
-    /// advert) and the
-    /// panels beside it, as GiftPanel hides the main view while it shows.
+    /// advert) and the panels beside it, as GiftPanel hides the main view while it shows.
     /// </summary>
     static GameOver BuildGameOver(Transform canvas, GameController gameController, PlayerController[] characters)
     {
