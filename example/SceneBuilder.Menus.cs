@@ -105,11 +105,11 @@ public static partial class SceneBuilder
             gameOver.slideInBars[i].sizeDelta = new Vector2(600, 120);
         }
         Transform bar = gameOver.slideInBars[0];
-        gameOver.videoBtn = UIObject("videoBtn", bar);
-        gameOver.videoText = UIObject<TextMeshProUGUI>("videoText", bar);
-        gameOver.rateBtn = UIObject("rateBtn", bar);
         gameOver.ratePanel = UIObject("ratePanel", bar);
         gameOver.videoPanel = UIObject("videoPanel", bar);
+        gameOver.rateBtn = UIObject("rateBtn", gameOver.ratePanel.transform);
+        gameOver.videoBtn = UIObject("videoBtn", gameOver.videoPanel.transform);
+        gameOver.videoText = UIObject<TextMeshProUGUI>("videoText", gameOver.videoPanel.transform);
         gameOver.giftBtn = UIObject("giftBtn", gameOver.slideInBars[1]);
         gameOver.giftTxt = UIObject<TextMeshProUGUI>("giftTxt", gameOver.slideInBars[1]);
         gameOver.characterBtn = UIObject("characterBtn", gameOver.slideInBars[2]);

@@ -435,8 +435,9 @@ public class FXManager : MonoBehaviour {
 			activeAttackParticles.Add (tempGO);
 			return tempGO.gameObject;
 		} else {
+			// The flag is set on the prefab, since Instantiate already wakes the copy.
+			attackParticlesPrefab.GetComponent<RandomAudioClipOnAwake> ().enabled = withSound;
 			GameObject tempGO = (GameObject)Instantiate (attackParticlesPrefab);
-			tempGO.GetComponent<RandomAudioClipOnAwake> ().enabled = withSound;
 			tempGO.transform.parent = this.transform;
 			FXControl explosionFX = tempGO.AddComponent<FXControl> ();
 			activeAttackParticles.Add (explosionFX);
@@ -454,10 +455,10 @@ public class FXManager : MonoBehaviour {
 			activeCarExplosions.Add (tempGO);
 			return tempGO.gameObject;
 		} else {
+			carExplosionPrefab.GetComponent<AudioClipOnAwake> ().enabled = withSound;
 			GameObject tempGO = (GameObject)Instantiate (carExplosionPrefab);
 			tempGO.transform.parent = this.transform;
 			FXControl explosionFX = tempGO.AddComponent<FXControl> ();
-			tempGO.gameObject.GetComponent<AudioClipOnAwake> ().enabled = withSound;
 			activeCarExplosions.Add (explosionFX);
 			return explosionFX.gameObject;
 		}

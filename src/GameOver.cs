@@ -497,7 +497,7 @@ public class GameOver : Menu
         {
             Debug.Log("showing rate");
             showBars[0] = true;
-            ratePanel.SetActive(false);
+            ratePanel.SetActive(true);
             videoPanel.SetActive(false);
         }
         else
@@ -677,9 +677,9 @@ public class GameOver : Menu
                 moneyToPrizeTxt.text = (100 - SaveData.Coins).ToString() + " To go";
             }
         }
-        // The bar is active only when hidden by SlideInBars, so this slides it in once after the
-        // 100-coin mark.
-        if (SaveData.Coins >= 100 && !slideInBars[2].gameObject.activeSelf)
+        // The bar is inactive only when hidden by SlideInBars, so this slides it in once after the
+        // 100-coin mark, unless at most one character is left to unlock.
+        if (SaveData.Coins >= 100 && !slideInBars[2].gameObject.activeSelf && SaveData.CharactersUnlocked + 1 < gameController.GetCharacterPrefabs().Length)
         {
             slideInBars[2].gameObject.SetActive(true);
             MenuManager.Instance.StartCoroutine(SlideInBar(0, slideInBars[2]));

@@ -37,7 +37,7 @@ public class GiftBox : MonoBehaviour
     private void SpawnCoins(int amount)
     {
         boxExplode.SetActive(true);
-        boxAnimator.Play("Open");
+        boxAnimator.Play("Open", 0, 0f);
         box.SetActive(false);
         for (int i = 0; i < coins.Count; i++)
         {

@@ -108,7 +108,7 @@ public class GiftPanel : MonoBehaviour
 
         text.gameObject.SetActive(true);
         resumeBtn.SetActive(true);
-        doubleBtn.SetActive(false);
+        doubleBtn.SetActive(true);
     }
 
 }

@@ -68,7 +68,7 @@ public class Helicopter : Vehicle
 
             // check if vehicle has been destroyed
             hasExploded = ShouldExplode();
-            if (hasExploded) { Explode(playerLocation); }
+            if (hasExploded) { Explode(playerLocation); return true; }
 
             Vector3 playerV = playerLocation;
 
@@ -106,7 +106,7 @@ public class Helicopter : Vehicle
 
                 // With an obstacle within 10 ahead, translate stays false, so the helicopter only
                 // turns this frame. The turn is a fraction of 8 degrees, chosen by which front
-                // side is blocked.
+                // side is blocked; with both sides or neither (the player ahead), it turns away.
                 if (IsSomethingInFront(false, 10f))
                 {
                     if (FL && !FR)
@@ -118,17 +118,15 @@ public class Helicopter : Vehicle
                     {
                         transform.localRotation = Quaternion.Euler(Vector3.Lerp(transform.localEulerAngles, transform.localEulerAngles - new Vector3(0, 8, 0), Time.deltaTime * turnSpeed));
                     }
-                    else if (FL && FR)
+                    else
                     {
 
                         Vector3 pos = transform.position;
-                        Vector3 newRot = new Vector3(0, Mathf.Atan2(pos.x - playerV.x, pos.z - playerV.z) * 180 / Mathf.PI, 0);
+                        // The heading away from the player, wrapped to the short way round.
+                        Vector3 newRot = new Vector3(0, Mathf.Atan2(pos.x - playerV.x, pos.z - playerV.z) * 180 / Mathf.PI + 180, 0);
                         float yRot = transform.localEulerAngles.y;
                         if ((newRot.y - yRot) > 180) { newRot.y -= 360; }
                         if ((newRot.y - yRot) < -180) { newRot.y += 360; }
-                        // With both sides blocked, the wrapped heading to the player is negated
-                        // before blending.
-                        newRot.y *= -1;
                         transform.localRotation = Quaternion.Euler(Vector3.Lerp(transform.localEulerAngles, newRot, Time.deltaTime * turnSpeed));
                     }
                 }

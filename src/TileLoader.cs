@@ -237,9 +237,9 @@ public abstract class TileLoader : MonoBehaviour {
 			gp.transform.localPosition = Vector3.zero;
 		}
 		t.buildings.Clear();
-		// Props here are pooled without calling DisableCollider, unlike the coroutine path.
 		for(int i=0; i<t.props.Count; i++){
 			PropPiece gp = t.props[i];
+			gp.DisableCollider();
 			recycleDictionary[gp.name].Add(gp.gameObject);
 			gp.transform.parent = transform;
 			gp.transform.localPosition = Vector3.zero;

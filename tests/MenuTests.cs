@@ -177,6 +177,18 @@ public class MenuTests
         Assert.Equal(11, SaveData.LastBuyPanelPlays);
     }
 
+    [Fact]
+    public void AfterANewCharacterTheGameOverOffersTheRatePrompt()
+    {
+        Begin();
+        SaveData.UnlockCharacter("knight");
+        GameOver over = PlayAndDie();
+        Assert.True(over.slideInBars[0].gameObject.activeSelf);
+        Assert.True(over.ratePanel.activeSelf);
+        over.RateBtn_OnClick();
+        Assert.True(SaveData.Rated);
+    }
+
     static void GiftDueIn(double seconds)
     {
         PlayerPrefs.SetString("LastGiftTime", DateTime.UtcNow.AddSeconds(seconds - 6 * 3600).Ticks.ToString());
@@ -209,14 +221,20 @@ public class MenuTests
         Assert.True(gift.gameObject.activeSelf);
         Assert.False(gift.mainGameOver.activeSelf);
         gift.TouchArea_OnClick();
-        Assert.InRange(SaveData.Coins, 100, 119);
-        Assert.Equal(SaveData.Coins, PlayerPrefs.GetInt("Coins", 0));
+        int coins = SaveData.Coins;
+        Assert.InRange(coins, 100, 119);
         TestScene.Run(1);
+        // The video doubles the gift.
+        Assert.True(gift.doubleBtn.activeSelf);
+        gift.DoubleClick();
+        Assert.False(gift.doubleBtn.activeSelf);
+        Assert.Equal(2 * coins, SaveData.Coins);
+        Assert.Equal(SaveData.Coins, PlayerPrefs.GetInt("Coins", 0));
         gift.ResumeBtn_OnClick();
         Assert.True(gift.mainGameOver.activeSelf);
         Assert.False(gift.gameObject.activeSelf);
         Assert.False(over.giftBtn.activeSelf);
-        Assert.Equal("Earned " + SaveData.Coins, over.giftTxt.text);
+        Assert.Equal("Earned " + coins, over.giftTxt.text);
         Assert.False(RetentionSaveData.IsGiftReady());
         Assert.InRange(RetentionSaveData.GetTimeToNextGift(), 6 * 3600 - 60, 6 * 3600);
     }
@@ -230,10 +248,16 @@ public class MenuTests
         over.GiftBtn_OnClick();
         over.giftPanel.TouchArea_OnClick();
         Assert.Equal(89, SaveData.Coins);
+        TestScene.Run(1.5f);
+        GiftBox box = over.giftPanel.giftBox;
+        Assert.False(box.boxExplode.activeSelf);
         SaveData.GiftCount = 20;
         over.GiftBtn_OnClick();
         over.giftPanel.TouchArea_OnClick();
         Assert.InRange(SaveData.Coins - 89, 70, 119);
+        // The box bursts open again on a second gift.
+        TestScene.Run(TestScene.Frame);
+        Assert.True(box.boxExplode.activeSelf);
     }
 
     [Fact]

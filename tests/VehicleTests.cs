@@ -305,6 +305,22 @@ public class VehicleTests
     }
 
     [Fact]
+    public void AHelicopterOutOfRangeWithTheMonsterRightAheadTurnsAwayAndFliesOn()
+    {
+        GameController gc = TestScene.Start();
+        gc.cityWorld.vehicleManager.maxMilitary = 0;
+        GameData.threatLevel = 8;
+        TestScene.Run(TestScene.Frame);
+        Helicopter heli = Assert.Single(All<Helicopter>(gc));
+        heli.range = 5;
+        // Facing the monster, whose body fills the box ahead and neither half of it.
+        heli.SetStartHelicopterValues(gc.GetPlayer().transform.position + new Vector3(0, 0, 10), gc.GetPlayer().transform.position);
+        Vector3 before = heli.transform.position;
+        TestScene.Run(2);
+        Assert.True(Flat(heli.transform.position, before) > 2);
+    }
+
+    [Fact]
     public void MissilesCollapseBuildingsAndHurtThePlayer()
     {
         GameController gc = TestScene.Start();

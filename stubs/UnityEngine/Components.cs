@@ -158,9 +158,12 @@ namespace UnityEngine
         public float speed = 1;
         AnimatorStateInfo current;
 
-        public void Play(string stateName)
+        // With no time given, a state already playing goes on from where it is, as the engine does.
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
-            current = new AnimatorStateInfo { state = stateName };
+            if (float.IsNegativeInfinity(normalizedTime) && current.state == stateName)
+                return;
+            current = new AnimatorStateInfo { state = stateName, normalizedTime = Math.Max(0, normalizedTime) };
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => current;
