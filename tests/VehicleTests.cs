@@ -288,15 +288,21 @@ public class VehicleTests
         Assert.True(Flat(heli.transform.position, before) > 4);
     }
 
+    // The one helicopter that high threat brings, with no military vehicles about.
+    static Helicopter OneHelicopter(GameController gc)
+    {
+        gc.cityWorld.vehicleManager.maxMilitary = 0;
+        GameData.threatLevel = 8;
+        TestScene.Run(TestScene.Frame);
+        return Assert.Single(All<Helicopter>(gc));
+    }
+
     [Fact]
     public void AHelicopterThatTheMonsterRunsIntoExplodes()
     {
         GameController gc = TestScene.Start();
         MenuManager.Instance.StartGame();
-        gc.cityWorld.vehicleManager.maxMilitary = 0;
-        GameData.threatLevel = 8;
-        TestScene.Run(TestScene.Frame);
-        Helicopter heli = Assert.Single(All<Helicopter>(gc));
+        Helicopter heli = OneHelicopter(gc);
         int score = GameData.score;
         heli.transform.position = gc.GetPlayer().transform.position + new Vector3(0, 20, 4);
         TestScene.Run(TestScene.Frame);
@@ -308,10 +314,7 @@ public class VehicleTests
     public void AHelicopterOutOfRangeWithTheMonsterRightAheadTurnsAwayAndFliesOn()
     {
         GameController gc = TestScene.Start();
-        gc.cityWorld.vehicleManager.maxMilitary = 0;
-        GameData.threatLevel = 8;
-        TestScene.Run(TestScene.Frame);
-        Helicopter heli = Assert.Single(All<Helicopter>(gc));
+        Helicopter heli = OneHelicopter(gc);
         heli.range = 5;
         // Facing the monster, whose body fills the box ahead and neither half of it.
         heli.SetStartHelicopterValues(gc.GetPlayer().transform.position + new Vector3(0, 0, 10), gc.GetPlayer().transform.position);
