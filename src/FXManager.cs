@@ -81,7 +81,7 @@ public class FXManager : MonoBehaviour {
 		
 		// Prewarm counts are only starting sizes; Get methods instantiate more on demand.
 		for (int i = 0; i < 5; i++) {
-			GameObject go = (GameObject)Instantiate (carExplosionPrefab);
+			GameObject go = Instantiate (carExplosionPrefab);
 			go.SetActive (false);
 			go.transform.parent = this.transform;
 			// FXControl is added at runtime, so the explosion and particle prefabs must not
@@ -91,7 +91,7 @@ public class FXManager : MonoBehaviour {
 		}
 
 		for (int i = 0; i < 5; i++) {
-			GameObject go = (GameObject)Instantiate (attackParticlesPrefab);
+			GameObject go = Instantiate (attackParticlesPrefab);
 			go.SetActive (false);
 			go.transform.parent = this.transform;
 			FXControl fx = go.AddComponent<FXControl> ();
@@ -99,7 +99,7 @@ public class FXManager : MonoBehaviour {
 		}
 
 		for (int i = 0; i < 5; i++) {
-			GameObject go = (GameObject)Instantiate (missileExplosionPrefab);
+			GameObject go = Instantiate (missileExplosionPrefab);
 			go.SetActive (false);
 			go.transform.parent = this.transform;
 			FXControl fx = go.AddComponent<FXControl> ();
@@ -107,7 +107,7 @@ public class FXManager : MonoBehaviour {
 		}
 
 		for (int i = 0; i < 2; i++) {
-			GameObject go = (GameObject)Instantiate (fallingBuildingPrefab);
+			GameObject go = Instantiate (fallingBuildingPrefab);
 			go.SetActive (false);
 			go.transform.parent = this.transform;
 			// Falling building and coin prefabs must already carry their component; GetComponent
@@ -117,7 +117,7 @@ public class FXManager : MonoBehaviour {
 		}	
 
 		for (int i = 0; i < 20; i++) {
-			GameObject go = (GameObject)Instantiate (moneyPrefab);
+			GameObject go = Instantiate (moneyPrefab);
 			go.SetActive (false);
 			go.transform.parent = this.transform;
 			Coin fx = go.GetComponent<Coin> ();
@@ -126,7 +126,7 @@ public class FXManager : MonoBehaviour {
 
 
 		for (int i = 0; i < 2; i++) {
-			GameObject go = (GameObject)Instantiate (bigExplosionPrefab);
+			GameObject go = Instantiate (bigExplosionPrefab);
 			go.SetActive (false);
 			go.transform.parent = this.transform;
 			FXControl fx = go.AddComponent<FXControl> ();
@@ -136,7 +136,7 @@ public class FXManager : MonoBehaviour {
 		// Ten copies of each rubble prefab; with three prefabs the pool starts at 30 objects.
 		for (int i = 0; i < rubblePrefab.Length; i++) {
 			for (int j = 0; j < 10; j++) {
-				GameObject go = (GameObject)Instantiate (rubblePrefab[i]);
+				GameObject go = Instantiate (rubblePrefab[i]);
 				go.SetActive (false);
 				go.transform.parent = this.transform;
 				spentRubble.Add (go);
@@ -144,7 +144,7 @@ public class FXManager : MonoBehaviour {
 		}
 
 		for (int i = 0; i < 5; i++) {
-			GameObject go = (GameObject)Instantiate (fountainPrefab);
+			GameObject go = Instantiate (fountainPrefab);
 			go.SetActive (false);
 			go.transform.parent = this.transform;
 			spentFountains.Add (go);
@@ -335,7 +335,7 @@ public class FXManager : MonoBehaviour {
 			// Random index means reuse order is unpredictable; any slot is equally valid because
 			// spent objects are interchangeable.
 			int randomIndex = Random.Range (0, spentMoney.Count);
-			Coin tempGO = spentMoney [randomIndex] as Coin;
+			Coin tempGO = spentMoney [randomIndex];
 			tempGO.gameObject.SetActive (true);
 			spentMoney.RemoveAt (randomIndex);
 			// Collected must be reset, or MyUpdate would recycle the reused coin on its first
@@ -344,7 +344,7 @@ public class FXManager : MonoBehaviour {
 			activeMoney.Add (tempGO);
 			return tempGO;
 		} else {
-			GameObject tempGO = (GameObject)Instantiate (moneyPrefab);
+			GameObject tempGO = Instantiate (moneyPrefab);
 			tempGO.transform.parent = transform;
 			Coin missileExplosion = tempGO.GetComponent<Coin> ();
 			missileExplosion.Collected = false;
@@ -357,14 +357,14 @@ public class FXManager : MonoBehaviour {
 	{
 		if (spentPumpkin.Count > 0) {
 			int randomIndex = Random.Range (0, spentPumpkin.Count);
-			Pumpkin tempGO = spentPumpkin [randomIndex] as Pumpkin;
+			Pumpkin tempGO = spentPumpkin [randomIndex];
 			tempGO.gameObject.SetActive (true);
 			spentPumpkin.RemoveAt (randomIndex);
 			tempGO.Collected = false;
 			activePumpkin.Add (tempGO);
 			return tempGO;
 		} else {
-			GameObject tempGO = (GameObject)Instantiate (pumpkinPrefab);
+			GameObject tempGO = Instantiate (pumpkinPrefab);
 			tempGO.transform.parent = transform;
 			Pumpkin missileExplosion = tempGO.GetComponent<Pumpkin> ();
 			missileExplosion.Collected = false;
@@ -392,14 +392,14 @@ public class FXManager : MonoBehaviour {
 	{
 		if (spentRubble.Count > 0) {
 			int randomIndex = Random.Range (0, spentRubble.Count);
-			GameObject tempGO = spentRubble [randomIndex] as GameObject;
+			GameObject tempGO = spentRubble [randomIndex];
 			tempGO.gameObject.SetActive (true);
 			spentRubble.RemoveAt (randomIndex);
 			activeRubble.Add (tempGO);
 			return tempGO.gameObject;
 		} else {
 			// A new rubble piece picks a random prefab; this throws if rubblePrefab is empty.
-			GameObject tempGO = (GameObject)Instantiate (rubblePrefab[Random.Range(0, rubblePrefab.Length)]);
+			GameObject tempGO = Instantiate (rubblePrefab[Random.Range(0, rubblePrefab.Length)]);
 			tempGO.transform.parent = this.transform;
 			activeRubble.Add (tempGO);
 			return tempGO;
@@ -410,13 +410,13 @@ public class FXManager : MonoBehaviour {
 	{
 		if (spentFountains.Count > 0) {
 			int randomIndex = Random.Range (0, spentFountains.Count);
-			GameObject tempGO = spentFountains [randomIndex] as GameObject;
+			GameObject tempGO = spentFountains [randomIndex];
 			tempGO.gameObject.SetActive (true);
 			spentFountains.RemoveAt (randomIndex);
 			activeFountains.Add (tempGO);
 			return tempGO.gameObject;
 		} else {
-			GameObject tempGO = (GameObject)Instantiate (fountainPrefab);
+			GameObject tempGO = Instantiate (fountainPrefab);
 			tempGO.transform.parent = this.transform;
 			activeFountains.Add (tempGO);
 			return tempGO;
@@ -426,7 +426,7 @@ public class FXManager : MonoBehaviour {
 	public GameObject GetAttackParticle(bool withSound = true)
 	{
 		if (spentAttackParticles.Count > 0) {
-			FXControl tempGO = spentAttackParticles [0] as FXControl;
+			FXControl tempGO = spentAttackParticles [0];
 			// The sound flag is set before SetActive so the component is in the right state when
 			// the object wakes.
 			tempGO.GetComponent<RandomAudioClipOnAwake> ().enabled = withSound;
@@ -437,7 +437,7 @@ public class FXManager : MonoBehaviour {
 		} else {
 			// The flag is set on the prefab, since Instantiate already wakes the copy.
 			attackParticlesPrefab.GetComponent<RandomAudioClipOnAwake> ().enabled = withSound;
-			GameObject tempGO = (GameObject)Instantiate (attackParticlesPrefab);
+			GameObject tempGO = Instantiate (attackParticlesPrefab);
 			tempGO.transform.parent = this.transform;
 			FXControl explosionFX = tempGO.AddComponent<FXControl> ();
 			activeAttackParticles.Add (explosionFX);
@@ -448,7 +448,7 @@ public class FXManager : MonoBehaviour {
 	public GameObject GetCarExplosion(bool withSound = true)
 	{
 		if (spentCarExplosions.Count > 0) {
-			FXControl tempGO = spentCarExplosions [0] as FXControl;
+			FXControl tempGO = spentCarExplosions [0];
 			tempGO.gameObject.GetComponent<AudioClipOnAwake>().enabled = withSound;
 			tempGO.gameObject.SetActive (true);
 			spentCarExplosions.RemoveAt (0);
@@ -456,7 +456,7 @@ public class FXManager : MonoBehaviour {
 			return tempGO.gameObject;
 		} else {
 			carExplosionPrefab.GetComponent<AudioClipOnAwake> ().enabled = withSound;
-			GameObject tempGO = (GameObject)Instantiate (carExplosionPrefab);
+			GameObject tempGO = Instantiate (carExplosionPrefab);
 			tempGO.transform.parent = this.transform;
 			FXControl explosionFX = tempGO.AddComponent<FXControl> ();
 			activeCarExplosions.Add (explosionFX);
@@ -467,13 +467,13 @@ public class FXManager : MonoBehaviour {
 	public GameObject GetMissileExplosion()
 	{
 		if (spentMissileExplosions.Count > 0) {
-			FXControl tempGO = spentMissileExplosions [0] as FXControl;
+			FXControl tempGO = spentMissileExplosions [0];
 			tempGO.gameObject.SetActive (true);
 			spentMissileExplosions.RemoveAt (0);
 			activeMissileExplosions.Add (tempGO);
 			return tempGO.gameObject;
 		} else {
-			GameObject tempGO = (GameObject)Instantiate (missileExplosionPrefab);
+			GameObject tempGO = Instantiate (missileExplosionPrefab);
 			tempGO.transform.parent = this.transform;
 			FXControl missileExplosion = tempGO.AddComponent<FXControl> ();
 			activeMissileExplosions.Add (missileExplosion);
@@ -484,7 +484,7 @@ public class FXManager : MonoBehaviour {
 	public Missile GetMissile()
 	{
 		if (spentMissiles.Count > 0) {
-			Missile tempGO = (Missile)spentMissiles [0];
+			Missile tempGO = spentMissiles [0];
 			tempGO.gameObject.SetActive (true);
 			// Reset only zeroes progress; the caller must still call SetTarget, or the missile
 			// replays its previous path. A new missile starts with time zero and needs SetTarget
@@ -495,7 +495,7 @@ public class FXManager : MonoBehaviour {
 			AudioManager.Instance.PlaySound(AudioManager.Instance.missileSound, false, 1);
 			return tempGO ;
 		} else {
-			GameObject tempGO = (GameObject)Instantiate (missilePrefab);
+			GameObject tempGO = Instantiate (missilePrefab);
 			tempGO.transform.parent = this.transform;
 			Missile missile = tempGO.GetComponent<Missile> ();
 			activeMissiles.Add (missile);
@@ -507,7 +507,7 @@ public class FXManager : MonoBehaviour {
 	public FallingBuildingParticle GetFallingBuildingParticles()
 	{
 		if (spentFallingBuildings.Count > 0) {
-			FallingBuildingParticle tempGO = (FallingBuildingParticle)spentFallingBuildings [0];
+			FallingBuildingParticle tempGO = spentFallingBuildings [0];
 			spentFallingBuildings.RemoveAt (0);
 			activeFallingBuildings.Add (tempGO);
 			// Unlike the other pools, this one activates only after moving the item to the active
@@ -516,7 +516,7 @@ public class FXManager : MonoBehaviour {
 			tempGO.gameObject.SetActive (true);
 			return tempGO;
 		} else {
-			GameObject tempGO = (GameObject)Instantiate (fallingBuildingPrefab);
+			GameObject tempGO = Instantiate (fallingBuildingPrefab);
 			tempGO.transform.parent = this.transform;
 			FallingBuildingParticle missile = tempGO.GetComponent<FallingBuildingParticle> ();
 			activeFallingBuildings.Add (missile);
@@ -527,13 +527,13 @@ public class FXManager : MonoBehaviour {
 	public GameObject GetBigExplosion()
 	{
 		if (spentBigExplosions.Count > 0) {
-			FXControl tempGO = (FXControl)spentBigExplosions [0];
+			FXControl tempGO = spentBigExplosions [0];
 			tempGO.gameObject.SetActive (true);
 			spentBigExplosions.RemoveAt (0);
 			activeBigExplosions.Add (tempGO);
 			return tempGO.gameObject;
 		} else {
-			GameObject tempGO = (GameObject)Instantiate (bigExplosionPrefab);
+			GameObject tempGO = Instantiate (bigExplosionPrefab);
 			tempGO.transform.parent = this.transform;
 			FXControl explosionFX = tempGO.AddComponent<FXControl> ();
 			activeBigExplosions.Add (explosionFX);

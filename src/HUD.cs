@@ -336,7 +336,7 @@ public class HUD : Menu
                 displayScore += difference;
 			} else
             {
-                displayScore  += (int)((float)difference * Time.deltaTime * 10f);
+                displayScore  += (int)(difference * Time.deltaTime * 10f);
             }
             scoreTxt.text = "$" + displayScore.ToString("N0");
         }
@@ -354,7 +354,7 @@ public class HUD : Menu
         {
             // Outside a rampage the bar eases toward the fill fraction, clamped so an overfull
             // gauge never draws past full height; both bars share one height.
-            float percentage = (float)GameData.rampageValue / (float)GameData.rampageLimit;
+            float percentage = (float)GameData.rampageValue / GameData.rampageLimit;
             percentage = Mathf.Clamp(percentage, 0, 1);
 
             float oldHeight = rageRect.sizeDelta.y;

@@ -58,7 +58,7 @@ public class Missile : FXControl {
 			{
 				// Assumes each collider on layer 8 has a parent transform; a root-level collider
 				// would throw here.
-				BuildingPiece bp = (BuildingPiece)cols[i].transform.parent.gameObject.GetComponent<BuildingPiece> ();
+				BuildingPiece bp = cols[i].transform.parent.gameObject.GetComponent<BuildingPiece> ();
 				if (bp != null)
 				{
 					bp.AttackWithMissile ();

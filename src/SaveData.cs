@@ -163,7 +163,7 @@ public class SaveData : MonoBehaviour {
 		get{
 			if(!loadedGameTime){
 				loadedGameTime = true;
-				m_GameTime = (float)PlayerPrefs.GetFloat("GameTime", 0);
+				m_GameTime = PlayerPrefs.GetFloat("GameTime", 0);
 			}
 			return m_GameTime;
 		}set{

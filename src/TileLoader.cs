@@ -119,7 +119,7 @@ public abstract class TileLoader : MonoBehaviour {
 			spentTiles.RemoveAt(0);
 			toReturn.gameObject.SetActive(true);
 		}else{
-			GameObject go = Instantiate(tilePrefab) as GameObject;
+			GameObject go = Instantiate(tilePrefab);
 			toReturn = go.GetComponent<Tile>();
 		}
 
