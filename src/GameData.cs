@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public static class GameData {
 
-	// Layers of the colliders; Missile and MilitaryVehicle use 8, 12, 13 and 14 by number.
+	// Layers of the colliders.
 	public const int BuildingLayer = 8;
 	public const int PropLayer = 9;
 	public const int TrafficLayer = 10;

@@ -52,12 +52,12 @@ public class MilitaryVehicle : Vehicle
         }
 
         currentSpeed = speed;
-        // Patrolling uses layer 13, and locking onto the player switches to layer 12. Only this
-        // method clears targetingPlayer.
+        // Patrolling uses the patrol layer, and locking onto the player switches to the targeting
+        // layer. Only this method clears targetingPlayer.
         targetingPlayer = false;
         currentDirection = spawnDir;
         targetJunction = GetTargetJunction(currentDirection, spawnSpot, StartTile, tiles);
-        gameObject.layer = 13;
+        gameObject.layer = GameData.PatrolMilitaryLayer;
     }
 
     public override bool MyUpdate(List<Tile> tiles, Vector3 playerLocation, Transform playerTransform)
@@ -175,14 +175,14 @@ public class MilitaryVehicle : Vehicle
                     if (ranged && dist < range)
                     {
                         targetingPlayer = true;
-                        gameObject.layer = 12;
+                        gameObject.layer = GameData.TargetingMilitaryLayer;
                     }
                     if (!ranged && dist < range)
                     {
                         if (ranged || CanSeePlayer(playerLocation))
                         {
                             targetingPlayer = true;
-                            gameObject.layer = 12;
+                            gameObject.layer = GameData.TargetingMilitaryLayer;
                         }
                     }
 

@@ -51,12 +51,12 @@ public class Missile : FXControl {
 	public override bool IsFinished ()
 	{
 		// Buildings are checked before the player, so a hit touching both damages only the
-		// buildings. Layers 8 and 14 are matched by bit masks.
-		if (Physics.CheckSphere (transform.position, 3, 1 << 8)) {
-			Collider[] cols = Physics.OverlapSphere(transform.position, 3, 1 << 8);
+		// buildings.
+		if (Physics.CheckSphere (transform.position, 3, 1 << GameData.BuildingLayer)) {
+			Collider[] cols = Physics.OverlapSphere(transform.position, 3, 1 << GameData.BuildingLayer);
 			for (int i = 0; i < cols.Length; i++)
 			{
-				// Assumes each collider on layer 8 has a parent transform; a root-level collider
+				// Assumes each building collider has a parent transform; a root-level collider
 				// would throw here.
 				BuildingPiece bp = cols[i].transform.parent.gameObject.GetComponent<BuildingPiece> ();
 				if (bp != null)
@@ -66,7 +66,7 @@ public class Missile : FXControl {
 			}
 			return true;
 		} 
-		else if (Physics.CheckSphere(transform.position, 3, 1 << 14))
+		else if (Physics.CheckSphere(transform.position, 3, 1 << GameData.PlayerLayer))
 		{
 			GameData.playerHealth -= damage;
 			GameData.lastCollisionPosition = transform.position;
