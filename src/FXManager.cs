@@ -346,10 +346,10 @@ public class FXManager : MonoBehaviour {
 		} else {
 			GameObject tempGO = Instantiate (moneyPrefab);
 			tempGO.transform.parent = transform;
-			Coin missileExplosion = tempGO.GetComponent<Coin> ();
-			missileExplosion.Collected = false;
-			activeMoney.Add (missileExplosion);
-			return missileExplosion;
+			Coin coin = tempGO.GetComponent<Coin> ();
+			coin.Collected = false;
+			activeMoney.Add (coin);
+			return coin;
 		}
 	}
 
@@ -366,18 +366,18 @@ public class FXManager : MonoBehaviour {
 		} else {
 			GameObject tempGO = Instantiate (pumpkinPrefab);
 			tempGO.transform.parent = transform;
-			Pumpkin missileExplosion = tempGO.GetComponent<Pumpkin> ();
-			missileExplosion.Collected = false;
-			activePumpkin.Add (missileExplosion);
-			return missileExplosion;
+			Pumpkin pumpkin = tempGO.GetComponent<Pumpkin> ();
+			pumpkin.Collected = false;
+			activePumpkin.Add (pumpkin);
+			return pumpkin;
 		}
 	}
 
-	public void RecyclePumpkin(Pumpkin coin)
+	public void RecyclePumpkin(Pumpkin pumpkin)
 	{
-		coin.gameObject.SetActive (false);
-		spentPumpkin.Add (coin);
-		activePumpkin.Remove (coin);
+		pumpkin.gameObject.SetActive (false);
+		spentPumpkin.Add (pumpkin);
+		activePumpkin.Remove (pumpkin);
 	}
 
 
@@ -518,9 +518,9 @@ public class FXManager : MonoBehaviour {
 		} else {
 			GameObject tempGO = Instantiate (fallingBuildingPrefab);
 			tempGO.transform.parent = this.transform;
-			FallingBuildingParticle missile = tempGO.GetComponent<FallingBuildingParticle> ();
-			activeFallingBuildings.Add (missile);
-			return missile;
+			FallingBuildingParticle fallingBuilding = tempGO.GetComponent<FallingBuildingParticle> ();
+			activeFallingBuildings.Add (fallingBuilding);
+			return fallingBuilding;
 		}
 	}
 
@@ -574,8 +574,8 @@ public class FXManager : MonoBehaviour {
 			// map noise to [-1, 1]
 			float x = originalCamPos.x + ((Random.value * 2.0f - 1.0f)*(magnitude*damper));
 			// Shake moves the camera on x and z only; y stays at its original height.
-			float y = originalCamPos.z + ((Random.value * 2.0f - 1.0f)*(magnitude*damper));
-			gameCamera.transform.localPosition = new Vector3(x, originalCamPos.y, y);
+			float z = originalCamPos.z + ((Random.value * 2.0f - 1.0f)*(magnitude*damper));
+			gameCamera.transform.localPosition = new Vector3(x, originalCamPos.y, z);
 			
 			yield return new WaitForEndOfFrame ();
 		}

@@ -212,9 +212,9 @@ public class GameOver : Menu
         RetentionSaveData.ClaimGift();
     }
 
-    private void VideoWatched(string obj)
+    private void VideoWatched(string placement)
     {
-        if (obj.Equals("gift"))
+        if (placement.Equals("gift"))
         {
             PluginInterface.GoogleAnalyticsInstance.LogEvent("WatchVideo", string.Empty, string.Empty, 0);
             // The coin doubler doubles the video reward from 20 to 40.
@@ -376,7 +376,7 @@ public class GameOver : Menu
         iTween.ScaleTo(newspaper, scale);
 
 
-        bool showGift = false;
+        bool showBuy = false;
         bool showTry = false;
         // The try panel needs all of: not in a trial, at least 3 unlocked, more than 5 plays and
         // more than 300 units of game time since it was last shown, more than 10 characters still
@@ -393,7 +393,7 @@ public class GameOver : Menu
         // wins the choice below.
         if (SaveData.TotalPlays > SaveData.LastBuyPanelPlays + 4 && SaveData.GameTime > SaveData.LastBuyTime + 300 && SaveData.CharactersUnlocked + 2 < gameController.GetCharacterPrefabs().Length && SaveData.Coins < 100 && !RetentionSaveData.IsGiftReady())
         {
-            showGift = true;
+            showBuy = true;
         }
 
 
@@ -414,7 +414,7 @@ public class GameOver : Menu
             ShowTryPanel();
             newspaper.gameObject.SetActive(false);
         }
-        else if (showGift)
+        else if (showBuy)
         {
             SaveData.LastBuyPanelPlays = SaveData.TotalPlays;
             SaveData.LastBuyTime = SaveData.GameTime;

@@ -27,9 +27,9 @@ public class GiftPanel : MonoBehaviour
         PluginInterface.UnityAdsInstance.OnVideoWatched += VideoWatched;
     }
 
-    private void VideoWatched(string obj)
+    private void VideoWatched(string placement)
     {
-        if (obj.Equals("giftdouble"))
+        if (placement.Equals("giftdouble"))
         {
             doubleBtn.SetActive(false);
 

@@ -20,7 +20,7 @@ public class HUD : Menu
     public GameObject[] threatStars;
     public UnityEngine.UI.Image rageBar;
     public UnityEngine.UI.Image rageBarLeft;
-    RectTransform rageRect, rageRect2;
+    RectTransform rageRect, rageRectLeft;
     bool startRampage = false;
     public GameObject damageBuildingsTutorial;
     public GameObject rampageTutorial;
@@ -64,7 +64,7 @@ public class HUD : Menu
     void Start()
     {
         rageRect = rageBar.GetComponent<RectTransform>();
-        rageRect2 = rageBarLeft.GetComponent<RectTransform>();
+        rageRectLeft = rageBarLeft.GetComponent<RectTransform>();
     }
 
     public void PauseBtn_OnClick()
@@ -348,7 +348,7 @@ public class HUD : Menu
             // During a rampage the bar height follows the remaining time fraction.
             float percentage = GameData.rampageTime / GameData.rampageDuration;
             rageRect.sizeDelta = new Vector2(rageRect.sizeDelta.x, rageBar.sprite.bounds.size.y+rageBarLeft.sprite.bounds.size.y * rageBar.sprite.pixelsPerUnit * percentage);
-            rageRect2.sizeDelta = new Vector2(rageRect2.sizeDelta.x, rageBarLeft.sprite.bounds.size.y + rageBarLeft.sprite.bounds.size.y * rageBarLeft.sprite.pixelsPerUnit * percentage);
+            rageRectLeft.sizeDelta = new Vector2(rageRectLeft.sizeDelta.x, rageBarLeft.sprite.bounds.size.y + rageBarLeft.sprite.bounds.size.y * rageBarLeft.sprite.pixelsPerUnit * percentage);
         }
         else
         {
@@ -364,7 +364,7 @@ public class HUD : Menu
 
             rageRect.sizeDelta = new Vector2(rageRect.sizeDelta.x, totalHeight);
 
-            rageRect2.sizeDelta = new Vector2(rageRect2.sizeDelta.x, totalHeight);
+            rageRectLeft.sizeDelta = new Vector2(rageRectLeft.sizeDelta.x, totalHeight);
         }
     }
 

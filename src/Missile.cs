@@ -3,7 +3,7 @@ using UnityEngine;
 public class Missile : FXControl {
 
 	public float speed;
-	private float m_Speed;
+	private float m_FlightTime;
 
 	private Vector3 startPoint;
 	private Vector3 midPoint;
@@ -42,9 +42,9 @@ public class Missile : FXControl {
 
 	public void MyUpdate()
 	{
-		// Advances the Bezier parameter so that time reaches 1 after m_Speed seconds, i.e.
+		// Advances the Bezier parameter so that time reaches 1 after m_FlightTime seconds, i.e.
 		// distance divided by speed.
-		time += Time.deltaTime/m_Speed;
+		time += Time.deltaTime/m_FlightTime;
 		transform.position = GetBezier (startPoint, midPoint, endPoint, time);
 	}
 
@@ -94,9 +94,9 @@ public class Missile : FXControl {
 		// above the straight line.
 		midPoint = (startPoint + endPoint)/2 + new Vector3(0, 35, 0);
 		float dist = (startPoint - endPoint).magnitude;
-		// Zero distance makes m_Speed zero and MyUpdate divides by it, so the missile's time
+		// Zero distance makes m_FlightTime zero and MyUpdate divides by it, so the missile's time
 		// becomes infinite.
-		m_Speed = dist / speed;
+		m_FlightTime = dist / speed;
 	}
 		 
 	public Vector3 GetBezier(Vector3 start, Vector3 mid, Vector3 end, float perc)

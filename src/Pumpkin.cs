@@ -14,11 +14,11 @@ public class Pumpkin : MonoBehaviour {
 		{
 			transform.Rotate (new Vector3 (0, 180f*Time.deltaTime, 0));
 		}
-		Vector3 moneyPos = transform.position - playerLocation;
+		Vector3 offset = transform.position - playerLocation;
 		// Height is ignored, so pickup uses horizontal distance within 8 units only.
-		moneyPos.y = 0;
-		float moneyDist = (moneyPos).magnitude;
-		if (moneyDist < 8) {
+		offset.y = 0;
+		float distance = (offset).magnitude;
+		if (distance < 8) {
 			if (MenuManager.Instance.IsInGame())
 			{
 				GameData.rampageValue += 100000;

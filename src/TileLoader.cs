@@ -155,36 +155,36 @@ public abstract class TileLoader : MonoBehaviour {
 		}
 		t.groundPieces.Clear();
 		for(int i=0; i<t.buildings.Count; i++){
-			BuildingPiece gp = t.buildings[i];
-			if(gp.coin != null){
-				FXManager.Instance.RecycleCoin(gp.coin);
-				gp.coin = null;
+			BuildingPiece bp = t.buildings[i];
+			if(bp.coin != null){
+				FXManager.Instance.RecycleCoin(bp.coin);
+				bp.coin = null;
 			}
-			if(gp.rubble != null){
-				FXManager.Instance.ClearRubble(gp.rubble);
-				gp.rubble = null;
+			if(bp.rubble != null){
+				FXManager.Instance.ClearRubble(bp.rubble);
+				bp.rubble = null;
 			}
-			gp.DisableCollider();
-			recycleDictionary[gp.name].Add(gp.gameObject);
-			gp.transform.parent = transform;
+			bp.DisableCollider();
+			recycleDictionary[bp.name].Add(bp.gameObject);
+			bp.transform.parent = transform;
 			// Buildings and props are spread along x and raised to 10 so parked pieces do not pile
 			// at one spot.
-			gp.transform.localPosition = new Vector3(UnityEngine.Random.Range(0,1000),10,0);
+			bp.transform.localPosition = new Vector3(UnityEngine.Random.Range(0,1000),10,0);
 			if(skip) yield return new WaitForEndOfFrame();
 		}
 		t.buildings.Clear();
 		for(int i=0; i<t.props.Count; i++){
-			PropPiece gp = t.props[i];
-			gp.DisableCollider();
-			recycleDictionary[gp.name].Add(gp.gameObject);
-			gp.transform.parent = transform;
-			gp.transform.localPosition = new Vector3(UnityEngine.Random.Range(0,1000),10,0);
+			PropPiece pp = t.props[i];
+			pp.DisableCollider();
+			recycleDictionary[pp.name].Add(pp.gameObject);
+			pp.transform.parent = transform;
+			pp.transform.localPosition = new Vector3(UnityEngine.Random.Range(0,1000),10,0);
 			if(skip) yield return new WaitForEndOfFrame();
 		}
 		t.props.Clear();
-		Pumpkin[] coins = t.GetComponentsInChildren<Pumpkin>();
-		for(int i = 0; i<coins.Length; i++){
-			FXManager.Instance.RecyclePumpkin(coins[i]);
+		Pumpkin[] pumpkins = t.GetComponentsInChildren<Pumpkin>();
+		for(int i = 0; i<pumpkins.Length; i++){
+			FXManager.Instance.RecyclePumpkin(pumpkins[i]);
 		}
 
 		// The tile only becomes reusable after all its pieces are pooled.
@@ -195,12 +195,12 @@ public abstract class TileLoader : MonoBehaviour {
 	public void RemoveCowsFromTile(Tile t){
 		// Walks backwards so RemoveAt does not skip the next element.
 		for(int i=t.props.Count-1; i>=0; i--){
-			PropPiece gp = t.props[i];
-			if(gp.IsCow){
-				gp.DisableCollider();
-				recycleDictionary[gp.name].Add(gp.gameObject);
-				gp.transform.parent = transform;
-				gp.transform.localPosition = new Vector3(UnityEngine.Random.Range(0,1000),10,0);
+			PropPiece pp = t.props[i];
+			if(pp.IsCow){
+				pp.DisableCollider();
+				recycleDictionary[pp.name].Add(pp.gameObject);
+				pp.transform.parent = transform;
+				pp.transform.localPosition = new Vector3(UnityEngine.Random.Range(0,1000),10,0);
 				t.props.RemoveAt(i);
 			}
 		}
@@ -222,32 +222,32 @@ public abstract class TileLoader : MonoBehaviour {
 		}
 		t.groundPieces.Clear();
 		for(int i=0; i<t.buildings.Count; i++){
-			BuildingPiece gp = t.buildings[i];
-			if(gp.coin != null){
-				FXManager.Instance.RecycleCoin(gp.coin);
-				gp.coin = null;
+			BuildingPiece bp = t.buildings[i];
+			if(bp.coin != null){
+				FXManager.Instance.RecycleCoin(bp.coin);
+				bp.coin = null;
 			}
-			if(gp.rubble != null){
-				FXManager.Instance.ClearRubble(gp.rubble);
-				gp.rubble = null;
+			if(bp.rubble != null){
+				FXManager.Instance.ClearRubble(bp.rubble);
+				bp.rubble = null;
 			}
-			gp.DisableCollider();
-			recycleDictionary[gp.name].Add(gp.gameObject);
-			gp.transform.parent = transform;
-			gp.transform.localPosition = Vector3.zero;
+			bp.DisableCollider();
+			recycleDictionary[bp.name].Add(bp.gameObject);
+			bp.transform.parent = transform;
+			bp.transform.localPosition = Vector3.zero;
 		}
 		t.buildings.Clear();
 		for(int i=0; i<t.props.Count; i++){
-			PropPiece gp = t.props[i];
-			gp.DisableCollider();
-			recycleDictionary[gp.name].Add(gp.gameObject);
-			gp.transform.parent = transform;
-			gp.transform.localPosition = Vector3.zero;
+			PropPiece pp = t.props[i];
+			pp.DisableCollider();
+			recycleDictionary[pp.name].Add(pp.gameObject);
+			pp.transform.parent = transform;
+			pp.transform.localPosition = Vector3.zero;
 		}
 		t.props.Clear();
-		Pumpkin[] coins = t.GetComponentsInChildren<Pumpkin>();
-		for(int i = 0; i<coins.Length; i++){
-			FXManager.Instance.RecyclePumpkin(coins[i]);
+		Pumpkin[] pumpkins = t.GetComponentsInChildren<Pumpkin>();
+		for(int i = 0; i<pumpkins.Length; i++){
+			FXManager.Instance.RecyclePumpkin(pumpkins[i]);
 		}
 		spentTiles.Add(t);
 	}
