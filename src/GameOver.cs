@@ -181,8 +181,7 @@ public class GameOver : Menu
 
     private string OurTempSquareImageLocation()
     {
-        string screenshotLocation = Application.persistentDataPath + "/p.png";
-        return screenshotLocation;
+        return Application.persistentDataPath + "/p.png";
     }
 
     public void CharacterBtn_OnClick()

@@ -28,10 +28,10 @@ public class Helicopter : Vehicle
         location.y = 20;
         transform.position = location;
         // rotate to face player
-        Vector3 targPos = new Vector3(0, Mathf.Atan2(location.x - playerLocation.x, location.z - playerLocation.z) * 180 / Mathf.PI, 0);
+        Vector3 targetRotation = new Vector3(0, Mathf.Atan2(location.x - playerLocation.x, location.z - playerLocation.z) * 180 / Mathf.PI, 0);
         // The yaw points local +z away from the player, and movement is along local -z, so it
         // heads toward the player. Player at origin, helicopter at (0, y, 10): yaw 0.
-        transform.localRotation = Quaternion.Euler(targPos);
+        transform.localRotation = Quaternion.Euler(targetRotation);
     }
 
     private void ShootMissile(Vector3 playerLocation)
@@ -70,10 +70,8 @@ public class Helicopter : Vehicle
             hasExploded = ShouldExplode();
             if (hasExploded) { Explode(playerLocation); return true; }
 
-            Vector3 playerV = playerLocation;
-
             // set distance to player
-            float dist = (playerV - transform.position).magnitude;
+            float dist = (playerLocation - transform.position).magnitude;
 
             if (dist < range)
             // if player within helicopter range of damage
@@ -123,7 +121,7 @@ public class Helicopter : Vehicle
 
                         Vector3 pos = transform.position;
                         // The heading away from the player, wrapped to the short way round.
-                        Vector3 newRot = new Vector3(0, Mathf.Atan2(pos.x - playerV.x, pos.z - playerV.z) * 180 / Mathf.PI + 180, 0);
+                        Vector3 newRot = new Vector3(0, Mathf.Atan2(pos.x - playerLocation.x, pos.z - playerLocation.z) * 180 / Mathf.PI + 180, 0);
                         float yRot = transform.localEulerAngles.y;
                         if ((newRot.y - yRot) > 180) { newRot.y -= 360; }
                         if ((newRot.y - yRot) < -180) { newRot.y += 360; }

@@ -109,10 +109,8 @@ public class MilitaryVehicle : Vehicle
             // Once locked on, the vehicle chases or fires until it explodes.
             if (targetingPlayer)
             {
-                Vector3 playerV = playerLocation;
-
                 // set distance to player
-                float dist = (playerV - transform.position).magnitude;
+                float dist = (playerLocation - transform.position).magnitude;
 
                 // Ranged units always fire inside 75% of range. In the outer quarter they fire
                 // only if nothing is within 4 ahead, so range 40 means always below 30. Otherwise
@@ -131,7 +129,7 @@ public class MilitaryVehicle : Vehicle
                     if (canTurnOnSpot)
                     {
                         Vector3 pos = transform.position;
-                        Vector3 newRot = new Vector3(0, Mathf.Atan2(pos.x - playerV.x, pos.z - playerV.z) * 180 / Mathf.PI, 0);
+                        Vector3 newRot = new Vector3(0, Mathf.Atan2(pos.x - playerLocation.x, pos.z - playerLocation.z) * 180 / Mathf.PI, 0);
                         float yRot = transform.localEulerAngles.y;
                         if ((newRot.y - yRot) > 180) { newRot.y -= 360; }
                         if ((newRot.y - yRot) < -180) { newRot.y += 360; }
@@ -151,7 +149,7 @@ public class MilitaryVehicle : Vehicle
                     if (!IsSomethingInFront(true, 4f))
                     {
                         Vector3 pos = transform.position;
-                        Vector3 newRot = new Vector3(0, Mathf.Atan2(pos.x - playerV.x, pos.z - playerV.z) * 180 / Mathf.PI, 0);
+                        Vector3 newRot = new Vector3(0, Mathf.Atan2(pos.x - playerLocation.x, pos.z - playerLocation.z) * 180 / Mathf.PI, 0);
                         float yRot = transform.localEulerAngles.y;
                         if ((newRot.y - yRot) > 180) { newRot.y -= 360; }
                         if ((newRot.y - yRot) < -180) { newRot.y += 360; }
@@ -165,10 +163,8 @@ public class MilitaryVehicle : Vehicle
                 // While TurnCar runs, road following and lock-on checks are paused.
                 if (!turning)
                 {
-                    Vector3 playerV = playerLocation;
-
                     // set distance to player
-                    float dist = (playerV - transform.position).magnitude;
+                    float dist = (playerLocation - transform.position).magnitude;
                     bool somethingInFront = IsSomethingInFront(false, 4f);
 
                     // Ranged units lock on by distance alone; others also need line of sight.

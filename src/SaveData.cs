@@ -293,26 +293,26 @@ public class SaveData : MonoBehaviour {
 	/// <summary>
 	/// Ids starting with "unlocked" are free characters and never look up PlayerPrefs.
 	/// </summary>
-	public static bool CharacterUnlocked(string purchaseId){
-		if(purchaseId.StartsWith("unlocked")) return true;
+	public static bool CharacterUnlocked(string unlockReferenceName){
+		if(unlockReferenceName.StartsWith("unlocked")) return true;
 		
-		return (PlayerPrefs.GetInt("CharacterUnlocked"+purchaseId, 0) == 1);
+		return (PlayerPrefs.GetInt("CharacterUnlocked"+unlockReferenceName, 0) == 1);
 	}
 
 	/// <summary>
 	/// Rate prompt, analytics and achievement progress fire only on the first unlock; repeat calls
 	/// just rewrite the flag.
 	/// </summary>
-	public static void UnlockCharacter(string purchaseId){
-		if(!CharacterUnlocked(purchaseId)){
+	public static void UnlockCharacter(string unlockReferenceName){
+		if(!CharacterUnlocked(unlockReferenceName)){
 			GameData.ShowRate = true;
 			Debug.Log("unlock new character");
-			PluginInterface.GoogleAnalyticsInstance.LogEvent("Characters","Character Unlocked",purchaseId,0);
+			PluginInterface.GoogleAnalyticsInstance.LogEvent("Characters","Character Unlocked",unlockReferenceName,0);
 			CharactersUnlocked++;
 			PluginInterface.GoogleAnalyticsInstance.LogEvent("Characters","Amount Unlocked",""+CharactersUnlocked,0);
 			AVAchievementManager.Instance.AddProgressToAchievements(AVAchievementID.AchievementType.UnlockCharacters, 1);
 		}
-		PlayerPrefs.SetInt("CharacterUnlocked"+purchaseId, 1);
+		PlayerPrefs.SetInt("CharacterUnlocked"+unlockReferenceName, 1);
 	}
 
 	public static int CharactersUnlocked{
